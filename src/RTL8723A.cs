@@ -1,0 +1,13 @@
+/*
+ * Declares RTL8723A as an empty class with no base type and no members.
+ */
+using System.Windows.Forms;
+using MPToo;
+
+namespace MPTool
+{
+    class RTL8723A
+    {
+
+    } /* RTL8723A */
+} /* MPTool */
