@@ -5,7 +5,7 @@ using Microsoft.VisualBasic.FileIO;
 
 namespace MPTool
 {
-    class MultiFunctionIC : DUT
+    class MultiFunctionIC : DUT, IBluetooth
     {
         public MultiFunctionIC(uint ic, IC_INTERFACE i, EfuseGridView _efuseTable) : base(ic, i, _efuseTable)
         {

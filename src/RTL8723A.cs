@@ -2,7 +2,6 @@
  * Declares RTL8723A as an empty class with no base type and no members.
  */
 using System.Windows.Forms;
-using MPToo;
 
 namespace MPTool
 {

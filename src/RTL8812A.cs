@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MPToo;
 
 namespace MPTool
 {
