@@ -283,7 +283,7 @@ namespace MPTool
             // into payload.
             int m_len = dataBytes[0];
 
-            byte[] payload = new byte[m_len];
+            byte[] payload = new byte[Math.Max(m_len - 2, 0)];
             for (int i = 0; i < m_len - 2; i++)
             {
                 payload[i] = dataBytes[i + 2];
@@ -310,7 +310,7 @@ namespace MPTool
 
             int m_len = dataBytes[0];
 
-            byte[] payload = new byte[m_len];
+            byte[] payload = new byte[Math.Max(m_len - 2, 0)];
             for (int i = 0; i < m_len - 2; i++)
             {
                 payload[i] = dataBytes[i + 2];
