@@ -398,7 +398,7 @@ namespace MPTool
                     ic.DisplayTxPowerTable(this, ("2.4G"), ("Path A"), ("CCK-1T"));
             }
             else
-                ic.DisplayTxPowerTable(this, ("2.4G"), ("Path A"), ("CCk-1T"));
+                ic.DisplayTxPowerTable(this, ("2.4G"), ("Path A"), ("CCK-1T"));
 
 
         }
