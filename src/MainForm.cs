@@ -161,14 +161,22 @@ namespace MPTool
         private void button_Update_Click(object sender, EventArgs e)
         {
             ic.DumpUserInputToEfuseGridView(this);
-            efuseGridView.MarkCell(EfuseGridView.CellState.Updated);
+            markCells(EfuseGridView.CellState.Updated);
         }
 
         private void button_Write_Click(object sender, EventArgs e)
         {
             using (new BusyWaitingDialog())
                 ic.WriteEfuse(btShown);
-            efuseGridView.MarkCell(EfuseGridView.CellState.Written);
+            markCells(EfuseGridView.CellState.Written);
+        }
+
+        /// <summary>Colors the recorded cells. Mono repaints a cell whose value changes but not one
+        /// whose style alone changes, so the grid is repainted.</summary>
+        private void markCells(EfuseGridView.CellState state)
+        {
+            efuseGridView.MarkCell(state);
+            efuseGridView.Invalidate();
         }
 
         private void button_LoadMap_Click(object sender, EventArgs e)
@@ -181,7 +189,7 @@ namespace MPTool
         public void LoadMap(string path)
         {
             new MapFile(path, efuseGridView).LoadMapToEfuseGridView();
-            efuseGridView.MarkCell(EfuseGridView.CellState.Updated);
+            markCells(EfuseGridView.CellState.Updated);
             ic.FillMainForm(this);
         }
 
