@@ -84,7 +84,10 @@ namespace MPTool
             else
                 tabControl_EfuseProperties.TabPages.Remove(tabPage_BT);
             if (btOnly)
+            {
                 tabControl_EfuseProperties.SelectedIndex = 1;
+                tabControl_EfuseProperties.Selecting += (s, a) => a.Cancel = a.TabPageIndex == 0;
+            }
 
             readEfuse();
             tabControl_EfuseProperties.SelectedIndexChanged += (s, a) => readEfuse();

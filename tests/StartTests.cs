@@ -79,6 +79,12 @@ namespace MPTool.Tests
                 Assert.Equal(1, m.tabControl_EfuseProperties.SelectedIndex);
                 Assert.Equal(64, m.efuseGridView.RowCount);
                 Assert.Equal("112233445566", m.textBox_MAC_BT.Text);
+                m.tabControl_EfuseProperties.SelectedIndex = 0;                // it has no WiFi map
+                Assert.Equal(1, m.tabControl_EfuseProperties.SelectedIndex);
+                m.textBox_DAC_BT.Text = "0C";
+                m.button_Update.PerformClick();
+                m.button_Write.PerformClick();
+                Assert.Equal(0x0C, Bench.Efuse("8761")[Bench.BT + 353]);
             }
             finally { m.Close(); }
         }
