@@ -73,6 +73,8 @@ namespace MPTool.Tests
             TxPowerDialog t = Open(m);
             try
             {
+                Assert.Equal("Path A 2.4G: CCK-1T channel group 1", m.efuseGridView[1, 1].ToolTipText);
+                Assert.Equal("Path A 2.4G: OFDM-1T - BW40-1S (low half), BW20-1S - BW40-1S (high half)", m.efuseGridView[0xA, 1].ToolTipText);
                 Assert.Equal("CCK-1T", t.rateComboBox.Text);
                 Assert.Equal(0x20, t.powerUpDown1.Value);
                 Assert.Equal(0x25, t.powerUpDown6.Value);
