@@ -211,7 +211,8 @@ namespace MPTool
 
         private void button_TxPower_Click(object sender, EventArgs e)
         {
-            new TxPowerDialog(this, ic).ShowDialog();
+            using (TxPowerDialog dialog = new TxPowerDialog(this, ic))
+                dialog.ShowDialog();
         }
 
         private void efuseGridView_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
