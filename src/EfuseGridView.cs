@@ -280,8 +280,8 @@ namespace MPTool
 
             // The first byte is the descriptor length, counting its two header bytes, and the
             // m_len - 2 bytes after the header are the text. Example: 04 03 41 42 copies 41 42
-            // into payload.
-            int m_len = dataBytes[0];
+            // into payload. A length past the bytes read is cut to them.
+            int m_len = dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
 
             byte[] payload = new byte[Math.Max(m_len - 2, 0)];
             for (int i = 0; i < m_len - 2; i++)
@@ -308,7 +308,7 @@ namespace MPTool
             int discarded;
             byte[] dataBytes = ByteString.StringToBytes(data, out discarded);
 
-            int m_len = dataBytes[0];
+            int m_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
 
             byte[] payload = new byte[Math.Max(m_len - 2, 0)];
             for (int i = 0; i < m_len - 2; i++)
@@ -339,7 +339,7 @@ namespace MPTool
 
             // The length is limited to the bytes actually read. A length of 2 or less, such as the
             // 00 fill byte, returns an empty string.
-            int m_len = dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int m_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
 
             if (m_len <= 2)
                 return "";

@@ -565,7 +565,7 @@ namespace MPTool
         /// <summary>
         /// Walks the line one character at a time, counting fields split by single space or tab
         /// characters. It returns the characters of field number index, or an empty string when the
-        /// count reaches lineBounary first.
+        /// count reaches lineBounary or the line ends first.
         /// </summary>
         public static string GetObjFromString(string line, int lineBounary, int index)
         {
@@ -579,9 +579,9 @@ namespace MPTool
             // separators in a row count as an empty field. At the target field, leading separators
             // are skipped without counting. Example: in "AA  BB CC", index 1 and index 2 both
             // return "BB".
-            while ((ObjInLine < lineBounary) && !flag)
+            while ((ObjInLine < lineBounary) && !flag && i < line.Length)
             {
-                while (line[i] != ' ' && line[i] != '\t' && i < line.Length)
+                while (i < line.Length && line[i] != ' ' && line[i] != '\t')
                 {
                     if (ObjInLine == index)
                     {
@@ -1266,7 +1266,7 @@ namespace MPTool
                 }
 
                 byte[] TempData = new byte[Length * 512];
-                Array.Copy(Data, i * Length * 512, TempData, 0, TempData.Length);
+                Array.Copy(Data, i * 128 * 512, TempData, 0, TempData.Length);
 
                 // First is 1 on the first call and 0 on every later one.
                 if (i > 0)
@@ -1274,7 +1274,7 @@ namespace MPTool
                     First = 0x00;
                 }
 
-                if (!LBA_DLL.WriteLong(UsbHandle, AddrNow, ref Data, CheckWriteLength, 0, 0, First, Length))
+                if (!LBA_DLL.WriteLong(UsbHandle, AddrNow, ref TempData, CheckWriteLength, 0, 0, First, Length))
                 {
                     Message = "Write Long Data Fail";
                     return false;

@@ -35,11 +35,11 @@ namespace MPTool
         /// <returns>Key Value</returns>
         public static int GetValueFromINI(string filepath, string section, string key)
         {
-            StringBuilder sb = new StringBuilder(10);
+            StringBuilder sb = new StringBuilder(255);
 
             int vHeight = -1;
 
-            if (GetPrivateProfileString(section, key, "", sb, 10, filepath) != 0)
+            if (GetPrivateProfileString(section, key, "", sb, 255, filepath) != 0)
             {
                 // use Base 16 
                 vHeight = Convert.ToInt32(sb.ToString(), 16);
@@ -51,11 +51,11 @@ namespace MPTool
 
         public static string GetStringFromINI(string filepath, string section, string key)
         {
-            StringBuilder sb = new StringBuilder(10);
+            StringBuilder sb = new StringBuilder(255);
 
             string vHeight = null;
 
-            if (GetPrivateProfileString(section, key, "", sb, 10, filepath) != 0)
+            if (GetPrivateProfileString(section, key, "", sb, 255, filepath) != 0)
             {
                 vHeight = sb.ToString();
             }

@@ -275,6 +275,7 @@ namespace MPTool
             CmdData cmdData = new CmdData();
             cmdData.UsbHandle = UsbHandle;
             cmdData.CmdBuf[0] = 0x25;
+            cmdData.DataLength = 8;
             cmdData.DataBuf = new byte[8];
             if (!SendCmd(cmdData, DataIn))
             {

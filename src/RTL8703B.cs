@@ -114,7 +114,7 @@ namespace MPTool
                     int iESN2g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
                     int iESN5g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
                     int noLNA = paths.Length == 1 ? 0x0 : 0x0 | 0x0;
-                    if (m.checkBox_ExPA_5G.Visible && m.checkBox_ExPA_2G.Visible)
+                    if (m.checkBox_ExPA_5G.Visible || m.checkBox_ExPA_2G.Visible)
                     {
                         if (m.checkBox_ExPA_2G.Checked == true && m.checkBox_ExPA_5G.Checked == true)
                         {
@@ -201,18 +201,18 @@ namespace MPTool
             int iEPA5g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(1, 1), 16);
             if (paths.Length == 1)
             {
-                if ((iESN2g & (1 << 3)) != 0) m.checkBox_ExLNA_2G.Checked = true;
-                if ((iESN5g & (1 << 3)) != 0) m.checkBox_ExLNA_5G.Checked = true;
-                if ((iEPA2g & (1 << 0)) != 0) m.checkBox_ExPA_2G.Checked = true;
+                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3)) != 0;
+                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0)) != 0;
 
-                if ((iEPA5g & (1 << 0)) != 0) m.checkBox_ExPA_5G.Checked = true;
+                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0)) != 0;
             }
             else if (paths.Length == 2)
             {
-                if ((iESN2g & (1 << 3 | 1 << 7)) != 0) m.checkBox_ExLNA_2G.Checked = true;
-                if ((iESN5g & (1 << 3 | 1 << 7)) != 0) m.checkBox_ExLNA_5G.Checked = true;
-                if ((iEPA2g & (1 << 0 | 1 << 1)) != 0) m.checkBox_ExPA_2G.Checked = true;
-                if ((iEPA5g & (1 << 0 | 1 << 1)) != 0) m.checkBox_ExPA_5G.Checked = true;
+                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0 | 1 << 1)) != 0;
             }
         }
 

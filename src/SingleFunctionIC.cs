@@ -97,33 +97,33 @@ namespace MPTool
             int iEPA5g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(1, 1), 16);
             if (paths.Length == 1)
             {
-                if ((iESN2g & (1 << 3)) != 0) m.checkBox_ExLNA_2G.Checked = true;
-                if ((iESN5g & (1 << 3)) != 0) m.checkBox_ExLNA_5G.Checked = true;
-                if ((iEPA2g & (1 << 0)) != 0) m.checkBox_ExPA_2G.Checked = true;
-                if ((iEPA5g & (1 << 0)) != 0) m.checkBox_ExPA_5G.Checked = true;
+                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3)) != 0;
+                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0)) != 0;
+                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0)) != 0;
             }
             else if (paths.Length == 2)
             {
-                if ((iESN2g & (1 << 3 | 1 << 7)) != 0) m.checkBox_ExLNA_2G.Checked = true;
-                if ((iESN5g & (1 << 3 | 1 << 7)) != 0) m.checkBox_ExLNA_5G.Checked = true;
-                if ((iEPA2g & (1 << 0 | 1 << 1)) != 0) m.checkBox_ExPA_2G.Checked = true;
-                if ((iEPA5g & (1 << 0 | 1 << 1)) != 0) m.checkBox_ExPA_5G.Checked = true;
+                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0 | 1 << 1)) != 0;
             }
             else if (paths.Length == 4)
             {
                 if (Convert.ToInt32(et.GetEfuseTableByte(0x0CA), 16) != 0xFF)
                 {
-                    if (iESN2g != 0) m.checkBox_ExLNA_2G.Checked = true;
-                    if (iESN5g != 0) m.checkBox_ExLNA_5G.Checked = true;
-                    if (iEPA2g != 0) m.checkBox_ExPA_2G.Checked = true;
-                    if (iEPA5g != 0) m.checkBox_ExPA_5G.Checked = true;
+                    m.checkBox_ExLNA_2G.Checked = iESN2g != 0;
+                    m.checkBox_ExLNA_5G.Checked = iESN5g != 0;
+                    m.checkBox_ExPA_2G.Checked = iEPA2g != 0;
+                    m.checkBox_ExPA_5G.Checked = iEPA5g != 0;
                 }
                 else
                 {
-                    if (iESN2g != 0 && iESN2g != 0xFF) m.checkBox_ExLNA_2G.Checked = true;
-                    if (iESN5g != 0 && iESN5g != 0xFF) m.checkBox_ExLNA_5G.Checked = true;
-                    if (iEPA2g != 0 && iEPA2g != 0xFF) m.checkBox_ExPA_2G.Checked = true;
-                    if (iEPA5g != 0 && iEPA5g != 0xFF) m.checkBox_ExPA_5G.Checked = true;
+                    m.checkBox_ExLNA_2G.Checked = iESN2g != 0 && iESN2g != 0xFF;
+                    m.checkBox_ExLNA_5G.Checked = iESN5g != 0 && iESN5g != 0xFF;
+                    m.checkBox_ExPA_2G.Checked = iEPA2g != 0 && iEPA2g != 0xFF;
+                    m.checkBox_ExPA_5G.Checked = iEPA5g != 0 && iEPA5g != 0xFF;
                 }
             }
         }

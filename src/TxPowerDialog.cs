@@ -290,9 +290,9 @@ namespace MPTool
                         string byteText = et.GetEfuseTableByte(offset + i);
                         // Uses powerDiffUpDown.Value, which is why the difference is set before
                         // this loop. For example, base "2A" (42) with a difference of -3 shows
-                        // 0x27, and 0xFE + 7 is capped at 0xFF.
+                        // 0x27, 0xFE + 7 is capped at 0xFF and 0x01 - 2 at 0.
                         decimal result = Convert.ToInt32(byteText, 16) + this.t.powerDiffUpDown.Value;
-                        channelUpDowns[i].Value = (result>0xFF) ? 0xFF : result;
+                        channelUpDowns[i].Value = (result>0xFF) ? 0xFF : (result<0) ? 0 : result;
                     }
                 }
                 else MessageBox.Show("Invalid Combination", "Important Note", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);

@@ -106,6 +106,7 @@ namespace MPTool.Tests
         [Theory]
         [InlineData("8812", "30", "88")]                                   // two paths
         [InlineData("8821", "10", "08")]                                   // one path
+        [InlineData("8703B", "30", "00")]                                  // 2.4G only: the 5G boxes hidden
         public void AmplifierCheckBoxesSetTheirPathsBits(string chip, string pa, string lna5g)
         {
             byte[] file = Bench.Blank();
@@ -120,6 +121,24 @@ namespace MPTool.Tests
                 Assert.Equal(pa, Bench.Cell(m, 0xBC));
                 Assert.Equal("00", Bench.Cell(m, 0xBD));
                 Assert.Equal(lna5g, Bench.Cell(m, 0xBF));
+            }
+            finally { m.Close(); }
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 0x04, 0x03, 0x41, 0x42, 0x40, 0x03, 0x57, 0x4C }, "AB", "WL")]   // product past the range
+        [InlineData(new byte[] { 0x50, 0x03, 0x41, 0x42 }, "AB", "")]                            // manufacturer past it
+        public void ADescriptorLongerThanItsRangeIsCutToIt(byte[] descriptors, string manufacture, string product)
+        {
+            byte[] file = Bench.Blank();
+            descriptors.CopyTo(file, 0xDD);
+            Bench.Folder("8812", 0, file);
+            MainForm m = Bench.Start();
+            try
+            {
+                Assert.StartsWith(manufacture, m.textBox_ManufactureString.Text);
+                Assert.StartsWith(product, m.textBox_ProductString.Text);
+                Assert.Equal("", m.textBox_SerialNumber.Text);
             }
             finally { m.Close(); }
         }

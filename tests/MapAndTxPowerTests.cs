@@ -39,7 +39,9 @@ namespace MPTool.Tests
         {
             Bench.Folder("8822B", 0, Bench.Blank());
             string line = "FF FF FF FF FF FF FF FF FF FF FF FF FF FF FF FF\r\n";
-            File.WriteAllText("hand.map", string.Concat(System.Linq.Enumerable.Repeat(line, 16))
+            File.WriteAllText("hand.map", string.Concat(System.Linq.Enumerable.Repeat(line, 11))
+                + "FF FF FF FF FF FF FF FF FF FF FF FF 00 00 FF 00\r\n"                  // no amplifiers
+                + string.Concat(System.Linq.Enumerable.Repeat(line, 4))
                 + "FF FF FF FF FF FF FF 00 E0 4C 12 34 56 FF FF FF\r\n");
             MainForm m = Bench.Start();
             try
@@ -47,6 +49,8 @@ namespace MPTool.Tests
                 m.LoadMap("hand.map");
                 Assert.Equal("00E04C123456", m.textBox_MAC.Text);
                 Assert.Equal(Color.Green, m.efuseGridView[0x8, 0x10].Style.BackColor);
+                Assert.False(m.checkBox_ExPA_2G.Checked);
+                Assert.False(m.checkBox_ExLNA_2G.Checked);
             }
             finally { m.Close(); }
         }
@@ -86,6 +90,9 @@ namespace MPTool.Tests
                 Assert.Equal(0x2E, t.powerUpDown1.Value);
                 m.ic.DisplayTxPowerTable(t, "2.4G", "Path A", "OFDM-1T");
                 Assert.Equal(2, t.powerDiffUpDown.Value);
+                m.efuseGridView.SetEfuseTableByte(0x16, "01");
+                m.ic.DisplayTxPowerTable(t, "2.4G", "Path A", "BW20-1S");         // 0x01 - 2 stops at 0
+                Assert.Equal(0, t.powerUpDown1.Value);
             }
             finally { t.Close(); m.Close(); }
         }

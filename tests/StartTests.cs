@@ -101,10 +101,11 @@ namespace MPTool.Tests
         [Fact]
         public void IniReaderReadsHexThroughTheStandIn()
         {
-            Bench.Folder("8822B", 2, null, " Solo = 1\nBaudRate=115200\n[Other]\nPortNum=7");
+            Bench.Folder("8822B", 2, null, " Solo = 1\nBaudRate=115200\nBTChipId=0000000008761\n[Other]\nPortNum=7");
             Assert.Equal(0x8822B, IniReader.GetValueFromINI(".\\ConfigChip.ini", "chip", "ChipID"));
             Assert.Equal(1, IniReader.GetValueFromINI(".\\ConfigChip.ini", "BT", "Solo"));
             Assert.Equal("115200", IniReader.GetStringFromINI(".\\ConfigChip.ini", "BT", "BaudRate"));
+            Assert.Equal(0x8761, IniReader.GetValueFromINI(".\\ConfigChip.ini", "BT", "BTChipId"));
             Assert.Equal(-1, IniReader.GetValueFromINI(".\\ConfigChip.ini", "BT", "PortNum"));
             Assert.Null(IniReader.GetStringFromINI(".\\Missing.ini", "BT", "Solo"));
         }

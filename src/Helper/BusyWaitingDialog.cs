@@ -54,6 +54,7 @@ namespace MPTool.Helper
                 }
                 frmWait.Close();
                 frmWait.Cursor = Cursors.Arrow;
+                eventStarted.Dispose();
             })); // end of secondary thread
 
             l_oThread.Start();
