@@ -241,8 +241,8 @@ namespace MPTool
             data += serial.Length != 0 ? s_len.ToString("X2") + "03" + serial : "";
 
             // Every byte goes through SetEfuseTableByte, so read-only cells inside the range keep
-            // their old value.
-            for (int i = 0; i < data.Length; i += 2)
+            // their old value. Descriptors longer than the range are cut at end.
+            for (int i = 0; i < data.Length && start + i / 2 <= end; i += 2)
             {
                 string hex = data.Substring(i, 2);
                 SetEfuseTableByte(start + i / 2, hex);

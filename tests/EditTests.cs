@@ -144,6 +144,22 @@ namespace MPTool.Tests
         }
 
         [Fact]
+        public void DescriptorsLongerThanTheirRangeWriteNothingPastIt()
+        {
+            Bench.Folder("8812", 0, Bench.Blank());
+            MainForm m = Bench.Start();
+            try
+            {
+                m.textBox_ManufactureString.Text = new string('M', 40);
+                m.textBox_ProductString.Text = new string('P', 20);
+                m.button_Update.PerformClick();
+                Assert.Equal("50", Bench.Cell(m, 0xDD + 57));
+                Assert.Equal("FF", Bench.Cell(m, 0xDD + 58));
+            }
+            finally { m.Close(); }
+        }
+
+        [Fact]
         public void UsbDescriptorsRoundTrip()
         {
             byte[] file = Bench.Blank();
