@@ -261,30 +261,30 @@ namespace MPTool
         #endregion
 
         #region Tx power
-        public void InitTxPowerTable(TxPowerDialog t)
+        public void InitTxPowerTable(TxPowerDialog dialog)
         {
-            bindComboBox(t.bandComboBox, t.bandComboItems, bands);
-            bindComboBox(t.rfPathComboBox, t.rfPathComboItems, paths);
-            bindComboBox(t.rateComboBox, t.rateComboItems, rates);
-            t.PowerList = new TxPowerDialog.TxPowerList(t, et);
-            t.PowerList.AddRange(txPowerEntries());
+            bindComboBox(dialog.bandComboBox, dialog.bandComboItems, bands);
+            bindComboBox(dialog.rfPathComboBox, dialog.rfPathComboItems, paths);
+            bindComboBox(dialog.rateComboBox, dialog.rateComboItems, rates);
+            dialog.PowerList = new TxPowerDialog.TxPowerList(dialog, et);
+            dialog.PowerList.AddRange(txPowerEntries());
         }
 
-        public void DisplayTxPowerTable(TxPowerDialog t, string band, string path, string rate)
+        public void DisplayTxPowerTable(TxPowerDialog dialog, string band, string path, string rate)
         {
-            t.bandComboBox.SelectedIndex = t.bandComboItems.FindIndex(i => i.DisplayText == band);
-            t.rfPathComboBox.SelectedIndex = t.rfPathComboItems.FindIndex(i => i.DisplayText == path);
-            t.rateComboBox.SelectedIndex = t.rateComboItems.FindIndex(i => i.DisplayText == rate);
-            t.PowerList.Show(band, path, rate);
+            dialog.bandComboBox.SelectedIndex = dialog.bandComboItems.FindIndex(i => i.DisplayText == band);
+            dialog.rfPathComboBox.SelectedIndex = dialog.rfPathComboItems.FindIndex(i => i.DisplayText == path);
+            dialog.rateComboBox.SelectedIndex = dialog.rateComboItems.FindIndex(i => i.DisplayText == rate);
+            dialog.PowerList.Show(band, path, rate);
         }
 
         /// <summary>Writes the dialog's values for the combination on its combo boxes into the
         /// grid, and marks what changed.</summary>
-        public void WriteTxPower(TxPowerDialog t)
+        public void WriteTxPower(TxPowerDialog dialog)
         {
-            t.PowerList.Write(((MainForm.ComboItem)t.bandComboBox.SelectedItem).DisplayText,
-                ((MainForm.ComboItem)t.rfPathComboBox.SelectedItem).DisplayText,
-                ((MainForm.ComboItem)t.rateComboBox.SelectedItem).DisplayText);
+            dialog.PowerList.Write(((MainForm.ComboItem)dialog.bandComboBox.SelectedItem).DisplayText,
+                ((MainForm.ComboItem)dialog.rfPathComboBox.SelectedItem).DisplayText,
+                ((MainForm.ComboItem)dialog.rateComboBox.SelectedItem).DisplayText);
             et.MarkCell(EfuseGridView.CellState.Updated);
         }
 

@@ -86,27 +86,27 @@ namespace MPTool
             public string DiffBase;
             public int Offset;
             public DUT.BYTE UpperOrLower;
-            public TxPowerDialog t { get; set; }
+            public TxPowerDialog Dialog { get; set; }
 
             
             // For power-diff.
-            public Power(string b, string p, string r, int CGNumber = 6, string BaseRate = "BW40-1S", int offset = -1)
+            public Power(string band, string path, string rate, int CGNumber = 6, string BaseRate = "BW40-1S", int offset = -1)
             {
                 // Leaves UpperOrLower at the enum's zero value.
-                Band = b;
-                Path = p;
-                Rate = r;
+                Band = band;
+                Path = path;
+                Rate = rate;
                 ChannelGroupNumber = CGNumber;
                 DiffBase = BaseRate;
                 Offset = offset;             
             }
 
             // For BW80 & 160 setting.
-            public Power(string b, string p, string r, int CGNumber = 6, string BaseRate = "BW40-1S", int offset = -1, DUT.BYTE upOrLower = DUT.BYTE.UPPER)
+            public Power(string band, string path, string rate, int CGNumber = 6, string BaseRate = "BW40-1S", int offset = -1, DUT.BYTE upOrLower = DUT.BYTE.UPPER)
             {
-                Band = b;
-                Path = p;
-                Rate = r;
+                Band = band;
+                Path = path;
+                Rate = rate;
                 ChannelGroupNumber = CGNumber;
                 DiffBase = BaseRate;
                 Offset = offset;
@@ -147,30 +147,30 @@ namespace MPTool
 
         public class TxPowerList : List<Power>
         {
-            TxPowerDialog t; EfuseGridView et;
+            TxPowerDialog dialog; EfuseGridView et;
 
             /// <summary>
             /// Index i holds the box for channel group i+1. The constructor reads the dialog's
             /// control fields, so it must run after InitializeComponent.
             /// </summary>
             List<NumericUpDown> channelUpDowns = new List<NumericUpDown>();
-            public TxPowerList(TxPowerDialog _t, EfuseGridView _et)
+            public TxPowerList(TxPowerDialog _dialog, EfuseGridView _et)
             {
-                t = _t; et = _et;
-                channelUpDowns.Add(t.powerUpDown1);
-                channelUpDowns.Add(t.powerUpDown2);
-                channelUpDowns.Add(t.powerUpDown3);
-                channelUpDowns.Add(t.powerUpDown4);
-                channelUpDowns.Add(t.powerUpDown5);
-                channelUpDowns.Add(t.powerUpDown6);
-                channelUpDowns.Add(t.powerUpDown7);
-                channelUpDowns.Add(t.powerUpDown8);
-                channelUpDowns.Add(t.powerUpDown9);
-                channelUpDowns.Add(t.powerUpDown10);
-                channelUpDowns.Add(t.powerUpDown11);
-                channelUpDowns.Add(t.powerUpDown12);
-                channelUpDowns.Add(t.powerUpDown13);
-                channelUpDowns.Add(t.powerUpDown14);
+                dialog = _dialog; et = _et;
+                channelUpDowns.Add(dialog.powerUpDown1);
+                channelUpDowns.Add(dialog.powerUpDown2);
+                channelUpDowns.Add(dialog.powerUpDown3);
+                channelUpDowns.Add(dialog.powerUpDown4);
+                channelUpDowns.Add(dialog.powerUpDown5);
+                channelUpDowns.Add(dialog.powerUpDown6);
+                channelUpDowns.Add(dialog.powerUpDown7);
+                channelUpDowns.Add(dialog.powerUpDown8);
+                channelUpDowns.Add(dialog.powerUpDown9);
+                channelUpDowns.Add(dialog.powerUpDown10);
+                channelUpDowns.Add(dialog.powerUpDown11);
+                channelUpDowns.Add(dialog.powerUpDown12);
+                channelUpDowns.Add(dialog.powerUpDown13);
+                channelUpDowns.Add(dialog.powerUpDown14);
             }
 
             /// <summary>
@@ -178,16 +178,16 @@ namespace MPTool
             /// otherwise. Convert.ToSByte then reads the pair in two's complement: '9' becomes F9,
             /// which is -7, while '7' becomes 07, which is 7.
             /// </summary>
-            int signed4ToInt(string fourbit)
+            int signed4ToInt(string hexDigit)
             {
-                string tmp;
-                string fourBit = ByteString.StringToBinaryString(fourbit);
-                if (fourBit[4] == '0')
-                    tmp = "0" + fourbit;
+                string hexByte;
+                string bits = ByteString.StringToBinaryString(hexDigit);
+                if (bits[4] == '0')
+                    hexByte = "0" + hexDigit;
                 else
-                    tmp = "F" + fourbit;
+                    hexByte = "F" + hexDigit;
 
-                return Convert.ToInt32(Convert.ToSByte(tmp, 16));
+                return Convert.ToSByte(hexByte, 16);
             }
 
             /// <summary>
@@ -197,19 +197,17 @@ namespace MPTool
             int getPowerDiff(Power item)
             {
                 string s = et.GetEfuseTableByte(item.Offset);
-                int index = 0;
+                int diff = 0;
 
                 if (item.UpperOrLower == DUT.BYTE.LOWER)
                 {
-                    Convert.ToSByte((s[0]).ToString(), 16);
-                    index = signed4ToInt((s[0]).ToString());
+                    diff = signed4ToInt(s[0].ToString());
                 }
                 else
                 {
-                    Convert.ToSByte((s[1]).ToString(), 16);
-                    index = signed4ToInt((s[1]).ToString());
+                    diff = signed4ToInt(s[1].ToString());
                 }
-                return index;
+                return diff;
             }
 
             /// <summary>
@@ -237,23 +235,22 @@ namespace MPTool
             /// entry disables the boxes and shows each base byte plus the difference. An unknown
             /// combination only raises a warning.
             /// </summary>
-            public void Show(string b, string p, string r)
+            public void Show(string band, string path, string rate)
             {
-                Power item = Find(e => e.Band == b && e.Path == p && e.Rate == r);
-                PowerComparer pc = new PowerComparer();
+                Power item = Find(e => e.Band == band && e.Path == path && e.Rate == rate);
 
                 for (int i = 0; i < 14; i++)
                     channelUpDowns[i].Value = 0xFF;
 
                 if (item != null && item.DiffBase == "Absolute")
                 {
-                    t.powerDiffLabel.Text = "Absolute Value";
-                    t.powerDiffUpDown.Value = 0;
-                    t.powerDiffUpDown.Enabled = false;
+                    dialog.powerDiffLabel.Text = "Absolute Value";
+                    dialog.powerDiffUpDown.Value = 0;
+                    dialog.powerDiffUpDown.Enabled = false;
 
 
                     for (int i = 0; i < 14; i++)
-                        channelUpDowns[i].Enabled = (i < item.ChannelGroupNumber) ? true : false;
+                        channelUpDowns[i].Enabled = i < item.ChannelGroupNumber;
 
                     // Box i shows the byte at Offset+i. For example, Offset 0x20 with 6 groups
                     // fills boxes 1 to 6 from 0x20 to 0x25.
@@ -263,23 +260,23 @@ namespace MPTool
                 else if (item != null)
                 {
 
-                    t.powerDiffLabel.Text = "Power Difference\r\nbetween\r\n" + item.DiffBase + " and " + item.Rate;
+                    dialog.powerDiffLabel.Text = Power.PowerDiffString + item.DiffBase + " and " + item.Rate;
                     for (int i = 0; i < 14; i++)
                         channelUpDowns[i].Enabled = false;
-                    t.powerDiffUpDown.Enabled = true;
+                    dialog.powerDiffUpDown.Enabled = true;
 
                     // Find diff first!
-                    t.powerDiffUpDown.Value = getPowerDiff(item);
+                    dialog.powerDiffUpDown.Value = getPowerDiff(item);
 
 
                     // Follow the diff bases until an item with channel groups is found
-                    Power baseItem = Find(e => e.Band == b && e.Path == p && e.Rate == item.DiffBase);
+                    Power baseItem = Find(e => e.Band == band && e.Path == path && e.Rate == item.DiffBase);
                     // Find runs before the assignment, so each pass moves one link along the
                     // DiffBase chain. The chain must reach an entry whose ChannelGroupNumber is
                     // nonzero.
                     while (baseItem.ChannelGroupNumber == 0)
                     {
-                        baseItem = Find(e => e.Band == b && e.Path == p && e.Rate == baseItem.DiffBase);
+                        baseItem = Find(e => e.Band == band && e.Path == path && e.Rate == baseItem.DiffBase);
                     }
 
 
@@ -291,7 +288,7 @@ namespace MPTool
                         // Uses powerDiffUpDown.Value, which is why the difference is set before
                         // this loop. For example, base "2A" (42) with a difference of -3 shows
                         // 0x27, 0xFE + 7 is capped at 0xFF and 0x01 - 2 at 0.
-                        decimal result = Convert.ToInt32(byteText, 16) + this.t.powerDiffUpDown.Value;
+                        decimal result = Convert.ToInt32(byteText, 16) + dialog.powerDiffUpDown.Value;
                         channelUpDowns[i].Value = (result>0xFF) ? 0xFF : (result<0) ? 0 : result;
                     }
                 }
@@ -303,35 +300,34 @@ namespace MPTool
             /// A difference entry rewrites one hex digit of its byte and keeps the other. An
             /// Absolute entry rewrites its first ChannelGroupNumber bytes from the boxes.
             /// </summary>
-            public void Write(string b, string p, string r)
+            public void Write(string band, string path, string rate)
             {
-                Power item = Find(e => e.Band == b && e.Path == p && e.Rate == r);
-                PowerComparer pc = new PowerComparer();
+                Power item = Find(e => e.Band == band && e.Path == path && e.Rate == rate);
 
                 if (item != null && item.DiffBase != "Absolute")
                 {
-                    decimal i = t.powerDiffUpDown.Value;
+                    decimal diff = dialog.powerDiffUpDown.Value;
                     // The "X" format on an sbyte gives two's-complement digits, so only the low
                     // digit is kept: -3 gives "FD" and then "D", while 5 stays "5".
-                    string h = Convert.ToSByte(i).ToString("X");
-                    if (h.Length > 1)
-                        h = h.Substring(1);
+                    string hexDigit = Convert.ToSByte(diff).ToString("X");
+                    if (hexDigit.Length > 1)
+                        hexDigit = hexDigit.Substring(1);
 
-                    if (i != 0xFF)
+                    if (diff != 0xFF)
                     {
                         // Replaces the same digit that getPowerDiff decodes for this UpperOrLower
                         // value.
                         if (item.UpperOrLower == DUT.BYTE.LOWER)
                         {
-                            string eTxt = et.GetEfuseTableByte(Convert.ToInt32((item.Offset).ToString(), 10));
-                            eTxt = h + eTxt.Substring(1, 1);
-                            et.SetEfuseTableByte(item.Offset, eTxt);
+                            string byteText = et.GetEfuseTableByte(item.Offset);
+                            byteText = hexDigit + byteText.Substring(1, 1);
+                            et.SetEfuseTableByte(item.Offset, byteText);
                         }
                         else
                         {
-                            string eTxt = et.GetEfuseTableByte(Convert.ToInt32((item.Offset).ToString(), 10));
-                            eTxt = eTxt.Substring(0, 1) + h;
-                            et.SetEfuseTableByte(item.Offset, eTxt);
+                            string byteText = et.GetEfuseTableByte(item.Offset);
+                            byteText = byteText.Substring(0, 1) + hexDigit;
+                            et.SetEfuseTableByte(item.Offset, byteText);
                         }
                     }
                 }
@@ -341,7 +337,7 @@ namespace MPTool
                     {
                         decimal v = channelUpDowns[i].Value;
                         // Writes two uppercase hex digits, so 42 becomes "2A".
-                        et.SetEfuseTableByte(item.Offset + i, Convert.ToInt32(v.ToString(), 10).ToString("X2"));
+                        et.SetEfuseTableByte(item.Offset + i, ((int)v).ToString("X2"));
                     }
                 }
                 else
@@ -393,12 +389,12 @@ namespace MPTool
             if (Global.ChipID == 0x8821C)
             {
                 if (Global.DefaultRFPathSetting == 0)
-                    ic.DisplayTxPowerTable(this, ("2.4G"), ("Path B"), ("CCK-1T"));
+                    ic.DisplayTxPowerTable(this, "2.4G", "Path B", "CCK-1T");
                 else
-                    ic.DisplayTxPowerTable(this, ("2.4G"), ("Path A"), ("CCK-1T"));
+                    ic.DisplayTxPowerTable(this, "2.4G", "Path A", "CCK-1T");
             }
             else
-                ic.DisplayTxPowerTable(this, ("2.4G"), ("Path A"), ("CCK-1T"));
+                ic.DisplayTxPowerTable(this, "2.4G", "Path A", "CCK-1T");
 
 
         }
@@ -407,7 +403,7 @@ namespace MPTool
         /// Wired to DropDownClosed, so it redisplays even when the selection did not change. Each
         /// combo must have a selected item, because SelectedItem is cast to ComboItem and read.
         /// </summary>
-        private void rateComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void rateComboBox_DropDownClosed(object sender, EventArgs e)
         {
             if (!isComboInited)
                 return;
@@ -427,11 +423,11 @@ namespace MPTool
                     path = "Path A";
             }
 
-            ic.DisplayTxPowerTable(this, (band), (path), (rate));
+            ic.DisplayTxPowerTable(this, band, path, rate);
         }
 
 
-        private void rfPathComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void rfPathComboBox_DropDownClosed(object sender, EventArgs e)
         {
             if (!isComboInited)
                 return;
@@ -450,11 +446,11 @@ namespace MPTool
             }
 
 
-            ic.DisplayTxPowerTable(this, (band), (path), (rate));
+            ic.DisplayTxPowerTable(this, band, path, rate);
         }
 
 
-        private void bandComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void bandComboBox_DropDownClosed(object sender, EventArgs e)
         {
             if (!isComboInited)
                 return;
@@ -471,7 +467,7 @@ namespace MPTool
                     path = "Path A";
             }
 
-            ic.DisplayTxPowerTable(this, (band), (path), (rate));
+            ic.DisplayTxPowerTable(this, band, path, rate);
         }
 
         /// <summary>
@@ -481,7 +477,6 @@ namespace MPTool
         /// </summary>
         private void TxPowerDialog_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Control c = (Control)sender;
             Rectangle box = new Rectangle(powerDiffLabel.Location.X, powerDiffLabel.Location.Y, powerDiffLabel.Width, powerDiffLabel.Height);
             Point p = PointToClient(hlpevent.MousePos);
             if (box.Contains(p))
@@ -723,7 +718,7 @@ namespace MPTool
             rateComboBox.Size = new Size(143, 22);
             rateComboBox.TabIndex = 53;
             rateComboBox.TabStop = false;
-            rateComboBox.DropDownClosed += new EventHandler(rateComboBox_SelectedIndexChanged);
+            rateComboBox.DropDownClosed += new EventHandler(rateComboBox_DropDownClosed);
             // 
             // rfPathComboBox
             // 
@@ -735,7 +730,7 @@ namespace MPTool
             rfPathComboBox.Size = new Size(143, 22);
             rfPathComboBox.TabIndex = 54;
             rfPathComboBox.TabStop = false;
-            rfPathComboBox.DropDownClosed += new EventHandler(rfPathComboBox_SelectedIndexChanged);
+            rfPathComboBox.DropDownClosed += new EventHandler(rfPathComboBox_DropDownClosed);
             // 
             // powerDiffLabel
             // 
@@ -967,7 +962,7 @@ namespace MPTool
             bandComboBox.Size = new Size(143, 22);
             bandComboBox.TabIndex = 88;
             bandComboBox.TabStop = false;
-            bandComboBox.DropDownClosed += new EventHandler(bandComboBox_SelectedIndexChanged);
+            bandComboBox.DropDownClosed += new EventHandler(bandComboBox_DropDownClosed);
             // 
             // helpLabel
             // 
