@@ -124,7 +124,7 @@ namespace MPTool
         public void WriteEfuse(bool bt)
         {
             foreach (EfuseGridView.CellData c in et.ValuesUpdated)
-                WriteEfuseByte(handle, bt, (uint)c.value, Convert.ToByte(et.GetEfuseTableByte(c.value), 16));
+                WriteEfuseByte(handle, bt, (uint)c.offset, Convert.ToByte(et.GetEfuseTableByte(c.offset), 16));
             et.ValuesChanged.AddRange(et.ValuesUpdated);
             et.ValuesUpdated.Clear();
         }

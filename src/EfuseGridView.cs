@@ -112,8 +112,7 @@ namespace MPTool
 
         private int getEfuseMaskByte(IntPtr handle, uint offset)
         {
-            int val = 0;
-            val = DUT.GetMaskByIndex(handle, offset);
+            int val = DUT.GetMaskByIndex(handle, offset);
             // Any value above 255 becomes 0, which the caller reads as all bits clear, so every
             // word in that row becomes read-only.
             if (val > 255) val = 0;
@@ -122,23 +121,20 @@ namespace MPTool
 
         public void MarkReadOnlyByDriver(DUT ic)
         {
-            int i, efuse_byte;
+            int i;
             int addr_offset;
             // Reads one mask byte per 16-byte row. If reading throws, the message is shown and
             // rows not yet read keep mask 0, so they all end up read-only.
             int mask_rows = (int)(ic.LogicalEfuseSizeWiFi / 16);
-            int[] temp_x = new int[mask_rows];
+            int[] masks = new int[mask_rows];
 
             uint efuse_len = ic.LogicalEfuseSizeWiFi;
-
-            efuse_byte = 0;
 
             try
             {
                 for (i = 0; i < mask_rows; i++)
                 {
-                    efuse_byte = getEfuseMaskByte(ic.handle, (uint)i);
-                    temp_x[i] = efuse_byte;
+                    masks[i] = getEfuseMaskByte(ic.handle, (uint)i);
                 }
             }
             catch (Exception e)
@@ -159,9 +155,9 @@ namespace MPTool
 
                 //Check each bit of mask.
                 if (col < 4)
-                    result = temp_x[row] & (16 << col);
+                    result = masks[row] & (16 << col);
                 else
-                    result = temp_x[row] & (1 << (col - 4));
+                    result = masks[row] & (1 << (col - 4));
 
                 row = addr_offset / 16;
                 col = addr_offset % 16;
@@ -182,8 +178,8 @@ namespace MPTool
         /// </summary>
         public string GetEfuseTableByte(int addr)
         {
-            int row = (addr) / 16;
-            int col = (addr) % 16;
+            int row = addr / 16;
+            int col = addr % 16;
             // With two-byte ordering, address 0 is shown in column 1 and address 1 in column 0.
             if (!Global.bOneByteAligned)
                 col = col % 2 == 0 ? col + 1 : col - 1;
@@ -308,10 +304,10 @@ namespace MPTool
             int discarded;
             byte[] dataBytes = ByteString.StringToBytes(data, out discarded);
 
-            int m_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int p_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
 
-            byte[] payload = new byte[Math.Max(m_len - 2, 0)];
-            for (int i = 0; i < m_len - 2; i++)
+            byte[] payload = new byte[Math.Max(p_len - 2, 0)];
+            for (int i = 0; i < p_len - 2; i++)
             {
                 payload[i] = dataBytes[i + 2];
             }
@@ -339,13 +335,13 @@ namespace MPTool
 
             // The length is limited to the bytes actually read. A length of 2 or less, such as the
             // 00 fill byte, returns an empty string.
-            int m_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int s_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
 
-            if (m_len <= 2)
+            if (s_len <= 2)
                 return "";
 
-            byte[] payload = new byte[m_len - 2];
-            for (int i = 0; i < m_len - 2; i++)
+            byte[] payload = new byte[s_len - 2];
+            for (int i = 0; i < s_len - 2; i++)
             {
                 payload[i] = dataBytes[i + 2];
             }
@@ -354,8 +350,8 @@ namespace MPTool
 
         public void SetEfuseTableByte(int addr, string data)
         {
-            int row = (addr) / 16;
-            int col = (addr) % 16;
+            int row = addr / 16;
+            int col = addr % 16;
 
             if (!Global.bOneByteAligned)
                 col = col % 2 == 0 ? col + 1 : col - 1;
@@ -370,11 +366,11 @@ namespace MPTool
                 }
 
                 // An FF write has already set the cell to FF, so this comparison matches and FF
-                // writes are never recorded. CellData receives the address as value and the parsed
-                // byte as offset.
+                // writes are never recorded. CellData receives the parsed byte as value and the
+                // address as offset.
                 if (String.Compare(data, cell.Value.ToString(), StringComparison.OrdinalIgnoreCase) != 0)
                 {
-                    ValuesUpdated.Add(new CellData(col, row, addr, Convert.ToInt32(data, 16)));
+                    ValuesUpdated.Add(new CellData(col, row, Convert.ToInt32(data, 16), addr));
                 }
 
                 Rows[row].Cells[col].Value = data;

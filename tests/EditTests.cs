@@ -35,7 +35,7 @@ namespace MPTool.Tests
                 m.efuseGridView.EditingControl.Text = "5a";
                 m.efuseGridView.EndEdit();
                 Assert.Equal("5A", Bench.Cell(m, 0x22));
-                Assert.Equal(0x22, Assert.Single(m.efuseGridView.ValuesUpdated).value);
+                Assert.Equal(0x22, Assert.Single(m.efuseGridView.ValuesUpdated).offset);
                 Assert.Equal(Color.Red, m.efuseGridView[3, 2].Style.BackColor);
             }
             finally { m.Close(); }
