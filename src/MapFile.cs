@@ -55,7 +55,6 @@ namespace MPTool
             {
                 foreach (string line in lines)
                 {
-                    line.Replace(" ", string.Empty);
                     int discarded = 0;
 
                     Byte[] mapDataBytes = ByteString.StringToBytes(line, out discarded);
@@ -76,7 +75,6 @@ namespace MPTool
             {
                 foreach (string line in lines)
                 {
-                    line.Replace(" ", string.Empty);
                     int discarded = 0;
 
                     Byte[] mapDataBytes = ByteString.StringToBytes(line, out discarded);
@@ -138,10 +136,9 @@ namespace MPTool
             Byte[] buf = encoding.GetBytes(data);
             // UTF8Encoding.GetBytes emits no byte-order mark. The stream is neither flushed nor
             // closed here, so the caller keeps ownership of it.
-            int len = encoding.GetByteCount(data);
 
             // Write the contents
-            outFS.Write(buf, 0, len);
+            outFS.Write(buf, 0, buf.Length);
         }
     }
 }
