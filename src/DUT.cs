@@ -131,10 +131,10 @@ namespace MPTool
 
         public void Close()
         {
-            destorySelf();
+            destroySelf();
         }
 
-        protected virtual void destorySelf()
+        protected virtual void destroySelf()
         {
             CloseDUT(handle);
         }

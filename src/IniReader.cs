@@ -37,15 +37,15 @@ namespace MPTool
         {
             StringBuilder sb = new StringBuilder(255);
 
-            int vHeight = -1;
+            int value = -1;
 
             if (GetPrivateProfileString(section, key, "", sb, 255, filepath) != 0)
             {
                 // use Base 16 
-                vHeight = Convert.ToInt32(sb.ToString(), 16);
+                value = Convert.ToInt32(sb.ToString(), 16);
             }
 
-            return vHeight;  
+            return value;  
         }
 
 
@@ -53,14 +53,14 @@ namespace MPTool
         {
             StringBuilder sb = new StringBuilder(255);
 
-            string vHeight = null;
+            string value = null;
 
             if (GetPrivateProfileString(section, key, "", sb, 255, filepath) != 0)
             {
-                vHeight = sb.ToString();
+                value = sb.ToString();
             }
 
-            return vHeight;
+            return value;
         }
     }
 }

@@ -106,34 +106,34 @@ namespace MPTool
                     dumpTextBox(m, DUT.SpecWiFi["BT PID"]);
                     if (IcInterface == IC_INTERFACE.USB) dumpTextBox(m, DUT.SpecWiFi["ProductString"]);
                 {
-                    int patch = paths.Length == 1 ? 0x11 : 0x33;
+                    int paBits = paths.Length == 1 ? 0x11 : 0x33;
                     int _2g = paths.Length == 1 ? 0x10 : 0x30;
                     int _5g = paths.Length == 1 ? 0x01 : 0x03;
-                    int noAmp = paths.Length == 1 ? 0x00 : 0x00;
+                    int noAmp = 0x00;
 
-                    int iESN2g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
-                    int iESN5g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
-                    int noLNA = paths.Length == 1 ? 0x0 : 0x0 | 0x0;
+                    int lnaBits2g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
+                    int lnaBits5g = paths.Length == 1 ? 1 << 3 : 1 << 3 | 1 << 7;
+                    int noLNA = 0x0;
                     if (m.checkBox_ExPA_5G.Visible || m.checkBox_ExPA_2G.Visible)
                     {
                         if (m.checkBox_ExPA_2G.Checked == true && m.checkBox_ExPA_5G.Checked == true)
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~patch)) | patch).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~paBits)) | paBits).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset, s);
                         }
                         else if (m.checkBox_ExPA_2G.Checked == true && m.checkBox_ExPA_5G.Checked == false)
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~patch)) | _2g).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~paBits)) | _2g).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset, s);
                         }
                         else if (m.checkBox_ExPA_2G.Checked == false && m.checkBox_ExPA_5G.Checked == true)
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~patch)) | _5g).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~paBits)) | _5g).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset, s);
                         }
                         else
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~patch)) | noAmp).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset), 16) & (~paBits)) | noAmp).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset, s);
                         }
                     }
@@ -141,12 +141,12 @@ namespace MPTool
                     {
                         if (m.checkBox_ExLNA_2G.Checked == true)
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16) & (~iESN2g)) | iESN2g).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16) & (~lnaBits2g)) | lnaBits2g).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset, s);
                         }
                         else
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16) & (~iESN2g)) | noLNA).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16) & (~lnaBits2g)) | noLNA).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset, s);
                         }
                     }
@@ -155,12 +155,12 @@ namespace MPTool
                     {
                         if (m.checkBox_ExLNA_5G.Checked == true)
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16) & (~iESN5g)) | iESN5g).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16) & (~lnaBits5g)) | lnaBits5g).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset, s);
                         }
                         else
                         {
-                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16) & (~iESN5g)) | noLNA).ToString("X2");
+                            string s = ((Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16) & (~lnaBits5g)) | noLNA).ToString("X2");
                             et.SetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset, s);
                         }
                     }
@@ -195,24 +195,24 @@ namespace MPTool
         {
             fillChannelPlan(m);
             fillRFETypes(m);
-            int iESN2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16);
-            int iEPA2g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(0, 1), 16);
-            int iESN5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16);
-            int iEPA5g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(1, 1), 16);
+            int lna2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16);
+            int pa2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset).Substring(0, 1), 16);
+            int lna5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16);
+            int pa5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset).Substring(1, 1), 16);
             if (paths.Length == 1)
             {
-                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3)) != 0;
-                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3)) != 0;
-                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0)) != 0;
+                m.checkBox_ExLNA_2G.Checked = (lna2g & (1 << 3)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (lna5g & (1 << 3)) != 0;
+                m.checkBox_ExPA_2G.Checked = (pa2g & (1 << 0)) != 0;
 
-                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0)) != 0;
+                m.checkBox_ExPA_5G.Checked = (pa5g & (1 << 0)) != 0;
             }
             else if (paths.Length == 2)
             {
-                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3 | 1 << 7)) != 0;
-                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3 | 1 << 7)) != 0;
-                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0 | 1 << 1)) != 0;
-                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExLNA_2G.Checked = (lna2g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (lna5g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExPA_2G.Checked = (pa2g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExPA_5G.Checked = (pa5g & (1 << 0 | 1 << 1)) != 0;
             }
         }
 

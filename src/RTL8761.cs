@@ -21,7 +21,7 @@ namespace MPTool
         public RTL8761(uint i, EfuseGridView _efuseTable)
         {
             IcInterface = i == 0 ? IC_INTERFACE.UART : IC_INTERFACE.USB;
-            ID = 34657;
+            ID = 0x8761;
             et = _efuseTable;
             handle = IntPtr.Zero;
 
@@ -46,7 +46,7 @@ namespace MPTool
             }
         }
 
-        protected override void destorySelf()
+        protected override void destroySelf()
         {
             CloseBTSoloDUT();
         }

@@ -106,8 +106,8 @@ namespace MPTool
             // The INI path is relative to the current working directory. BT counts as enabled only
             // when the Bluetooth key under BT reads exactly 1, so 0, 2 or any other value turns it
             // off.
-            int interfacebt = IniReader.GetValueFromINI(".\\ConfigChip.ini", "BT", "Bluetooth");
-            if (interfacebt != 1) return false;
+            int bluetooth = IniReader.GetValueFromINI(".\\ConfigChip.ini", "BT", "Bluetooth");
+            if (bluetooth != 1) return false;
             else return true;
         }
 

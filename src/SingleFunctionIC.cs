@@ -91,39 +91,39 @@ namespace MPTool
         {
             fillChannelPlan(m);
             fillRFETypes(m);
-            int iESN2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16);
-            int iEPA2g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(0, 1), 16);
-            int iESN5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16);
-            int iEPA5g = Convert.ToInt32((et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset)).Substring(1, 1), 16);
+            int lna2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_2G"].Offset), 16);
+            int pa2g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset).Substring(0, 1), 16);
+            int lna5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExLNA_5G"].Offset), 16);
+            int pa5g = Convert.ToInt32(et.GetEfuseTableByte(DUT.SpecWiFi["ExPA"].Offset).Substring(1, 1), 16);
             if (paths.Length == 1)
             {
-                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3)) != 0;
-                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3)) != 0;
-                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0)) != 0;
-                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0)) != 0;
+                m.checkBox_ExLNA_2G.Checked = (lna2g & (1 << 3)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (lna5g & (1 << 3)) != 0;
+                m.checkBox_ExPA_2G.Checked = (pa2g & (1 << 0)) != 0;
+                m.checkBox_ExPA_5G.Checked = (pa5g & (1 << 0)) != 0;
             }
             else if (paths.Length == 2)
             {
-                m.checkBox_ExLNA_2G.Checked = (iESN2g & (1 << 3 | 1 << 7)) != 0;
-                m.checkBox_ExLNA_5G.Checked = (iESN5g & (1 << 3 | 1 << 7)) != 0;
-                m.checkBox_ExPA_2G.Checked = (iEPA2g & (1 << 0 | 1 << 1)) != 0;
-                m.checkBox_ExPA_5G.Checked = (iEPA5g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExLNA_2G.Checked = (lna2g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExLNA_5G.Checked = (lna5g & (1 << 3 | 1 << 7)) != 0;
+                m.checkBox_ExPA_2G.Checked = (pa2g & (1 << 0 | 1 << 1)) != 0;
+                m.checkBox_ExPA_5G.Checked = (pa5g & (1 << 0 | 1 << 1)) != 0;
             }
             else if (paths.Length == 4)
             {
                 if (Convert.ToInt32(et.GetEfuseTableByte(0x0CA), 16) != 0xFF)
                 {
-                    m.checkBox_ExLNA_2G.Checked = iESN2g != 0;
-                    m.checkBox_ExLNA_5G.Checked = iESN5g != 0;
-                    m.checkBox_ExPA_2G.Checked = iEPA2g != 0;
-                    m.checkBox_ExPA_5G.Checked = iEPA5g != 0;
+                    m.checkBox_ExLNA_2G.Checked = lna2g != 0;
+                    m.checkBox_ExLNA_5G.Checked = lna5g != 0;
+                    m.checkBox_ExPA_2G.Checked = pa2g != 0;
+                    m.checkBox_ExPA_5G.Checked = pa5g != 0;
                 }
                 else
                 {
-                    m.checkBox_ExLNA_2G.Checked = iESN2g != 0 && iESN2g != 0xFF;
-                    m.checkBox_ExLNA_5G.Checked = iESN5g != 0 && iESN5g != 0xFF;
-                    m.checkBox_ExPA_2G.Checked = iEPA2g != 0 && iEPA2g != 0xFF;
-                    m.checkBox_ExPA_5G.Checked = iEPA5g != 0 && iEPA5g != 0xFF;
+                    m.checkBox_ExLNA_2G.Checked = lna2g != 0 && lna2g != 0xFF;
+                    m.checkBox_ExLNA_5G.Checked = lna5g != 0 && lna5g != 0xFF;
+                    m.checkBox_ExPA_2G.Checked = pa2g != 0 && pa2g != 0xFF;
+                    m.checkBox_ExPA_5G.Checked = pa5g != 0 && pa5g != 0xFF;
                 }
             }
         }
