@@ -5,6 +5,7 @@
  * to memory offsets. AddCellToolTip later reads those entries to label grid cells. Controls the
  * chip lacks are hidden, and read-only marking is handed to the grid only over USB.
  */
+using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -30,7 +31,7 @@ namespace MPTool
             /// set while the base constructor runs.
             /// </summary>
             public RTL8710B(IC_INTERFACE i, EfuseGridView _efuseTable)
-                : base(553227u, i, _efuseTable)
+                : base(0x8710B, i, _efuseTable)
             {
                 Global.bOneByteAligned = true;
             }
@@ -39,10 +40,10 @@ namespace MPTool
             /// Takes a native handle p. ID is assigned only after the base constructor has
             /// finished, so the base constructor runs without it.
             /// </summary>
-            public RTL8710B(nint p, IC_INTERFACE i, EfuseGridView _efuseTable)
+            public RTL8710B(IntPtr p, IC_INTERFACE i, EfuseGridView _efuseTable)
                 : base(p, i, _efuseTable)
             {
-                ID = 553227u;
+                ID = 0x8710B;
                 Global.bOneByteAligned = true;
             }
 

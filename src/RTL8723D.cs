@@ -17,7 +17,7 @@ namespace MPTool
         /// <param name="i">EfuseInterface: USB=0,SDIO=1,PCIE=2</param>
         /// <param name="_efuseTable">Efuse table</param>
         public RTL8723D(IC_INTERFACE i, EfuseGridView _efuseTable)
-            : base(553533, i, _efuseTable) 
+            : base(0x8723D, i, _efuseTable) 
         {
             Global.bOneByteAligned = true; //20151013, This is a temporary solution for current DLL issue
         }
@@ -25,7 +25,7 @@ namespace MPTool
         public RTL8723D(IntPtr p, IC_INTERFACE i, EfuseGridView _efuseTable)
             : base(p, i, _efuseTable) 
         {
-            ID = 553533;
+            ID = 0x8723D;
             Global.bOneByteAligned = true; //20151013, This is a temporary solution for current DLL issue
         }
 

@@ -17,13 +17,13 @@ namespace MPTool
         /// <param name="i">EfuseInterface: USB=0,SDIO=1,PCIE=2</param>
         /// <param name="_efuseTable">Efuse table</param>
         public RTL8814A(IC_INTERFACE i, EfuseGridView _efuseTable)
-            : base(34836, i, _efuseTable)
+            : base(0x8814, i, _efuseTable)
         { }
 
         public RTL8814A(IntPtr p, IC_INTERFACE i, EfuseGridView _efuseTable)
             : base(p, i, _efuseTable) 
         {
-            ID = 34836;
+            ID = 0x8814;
         }
 
         //public functions
