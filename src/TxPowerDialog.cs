@@ -384,11 +384,11 @@ namespace MPTool
             isComboInited = true;
 
 
-            // The first view is always the 2.4G band. For chip 0x8821C with DefaultRFPathSetting 0
-            // it uses Path B; otherwise it uses Path A.
+            // The first view is always the 2.4G band. For chip 0x8821C with DefaultRFPathSetting
+            // RFPATH_2G_BTG it uses Path B; otherwise it uses Path A.
             if (Global.ChipID == 0x8821C)
             {
-                if (Global.DefaultRFPathSetting == 0)
+                if (Global.DefaultRFPathSetting == Global.RFPATH_SETTING.RFPATH_2G_BTG)
                     ic.DisplayTxPowerTable(this, "2.4G", "Path B", "CCK-1T");
                 else
                     ic.DisplayTxPowerTable(this, "2.4G", "Path A", "CCK-1T");
@@ -413,11 +413,11 @@ namespace MPTool
             string rate = ((MainForm.ComboItem)rateComboBox.SelectedItem).DisplayText;
 
 
-            // For chip 0x8821C the path combo is ignored: 2.4G with DefaultRFPathSetting 0 gives
-            // Path B, and every other case gives Path A.
+            // For chip 0x8821C the path combo is ignored: 2.4G with DefaultRFPathSetting
+            // RFPATH_2G_BTG gives Path B, and every other case gives Path A.
             if (Global.ChipID == 0x8821C)
             {
-                if (band == "2.4G" && Global.DefaultRFPathSetting == 0)
+                if (band == "2.4G" && Global.DefaultRFPathSetting == Global.RFPATH_SETTING.RFPATH_2G_BTG)
                     path = "Path B";
                 else
                     path = "Path A";
@@ -439,7 +439,7 @@ namespace MPTool
 
             if (Global.ChipID == 0x8821C)
             {
-                if (band == "2.4G" && Global.DefaultRFPathSetting == 0)
+                if (band == "2.4G" && Global.DefaultRFPathSetting == Global.RFPATH_SETTING.RFPATH_2G_BTG)
                     path = "Path B";
                 else
                     path = "Path A";
@@ -461,7 +461,7 @@ namespace MPTool
 
             if (Global.ChipID == 0x8821C)
             {
-                if (band == "2.4G" && Global.DefaultRFPathSetting == 0)
+                if (band == "2.4G" && Global.DefaultRFPathSetting == Global.RFPATH_SETTING.RFPATH_2G_BTG)
                     path = "Path B";
                 else
                     path = "Path A";
