@@ -29,8 +29,7 @@ namespace MPTool
         public static string StringToBinaryString(string str)
         {
             string result = "";
-            byte[] arr;
-            arr = new byte[1];
+            byte[] arr = new byte[1];
             // Convert.ToByte throws if the value exceeds FF. BitArray keeps the least significant
             // bit at index 0, so the loop runs from index 7 down to give the most significant bit
             // first: "A5" becomes "10100101".

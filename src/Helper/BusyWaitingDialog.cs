@@ -23,7 +23,7 @@ namespace MPTool.Helper
         public void Show()
         {
             // Loading in progress dialog 
-            Thread l_oThread = new Thread(new ThreadStart(delegate()
+            Thread waitThread = new Thread(new ThreadStart(delegate()
             {
                 // your progress form
                 Form frmWait = new Form()
@@ -57,7 +57,7 @@ namespace MPTool.Helper
                 eventStarted.Dispose();
             })); // end of secondary thread
 
-            l_oThread.Start();
+            waitThread.Start();
         }
 
         public void Close()
