@@ -263,6 +263,14 @@ namespace MPTool
             return "0";
         }
 
+        /// <summary>
+        /// A descriptor's length byte, cut to the bytes read: 0 when none were read.
+        /// </summary>
+        private static int descriptorLength(byte[] dataBytes)
+        {
+            return dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+        }
+
         public string GetManufactureString(int start, int end)
         {
             string data = "";
@@ -277,7 +285,7 @@ namespace MPTool
             // The first byte is the descriptor length, counting its two header bytes, and the
             // m_len - 2 bytes after the header are the text. Example: 04 03 41 42 copies 41 42
             // into payload. A length past the bytes read is cut to them.
-            int m_len = dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int m_len = descriptorLength(dataBytes);
 
             byte[] payload = new byte[Math.Max(m_len - 2, 0)];
             for (int i = 0; i < m_len - 2; i++)
@@ -304,7 +312,7 @@ namespace MPTool
             int discarded;
             byte[] dataBytes = ByteString.StringToBytes(data, out discarded);
 
-            int p_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int p_len = descriptorLength(dataBytes);
 
             byte[] payload = new byte[Math.Max(p_len - 2, 0)];
             for (int i = 0; i < p_len - 2; i++)
@@ -335,7 +343,7 @@ namespace MPTool
 
             // The length is limited to the bytes actually read. A length of 2 or less, such as the
             // 00 fill byte, returns an empty string.
-            int s_len = dataBytes.Length == 0 || dataBytes[0] > dataBytes.Length ? dataBytes.Length : dataBytes[0];
+            int s_len = descriptorLength(dataBytes);
 
             if (s_len <= 2)
                 return "";
